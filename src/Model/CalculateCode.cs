@@ -1,0 +1,26 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace Syrovex.OCR.Core.Model
+{
+    public static class CalculateCode
+    {
+        /// <summary>
+        /// 唯一识别
+        /// </summary>
+        private static MD5 m = MD5.Create();
+
+        /// <summary>
+        /// 生成唯一识别MD5值
+        /// </summary>
+        /// <param name="name"></param>
+        /// <returns></returns>
+        public static string GetCode(string name)
+        {
+            // A 16-byte MD5 digest in Base64 is 24 characters ending in "==".
+            return Convert.ToBase64String(m.ComputeHash(Encoding.UTF8.GetBytes(name))).ToUpper();
+        }
+      
+    }
+}
