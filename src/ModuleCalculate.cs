@@ -122,7 +122,7 @@ namespace Syrovex.OCR.Core
                 result = ocr.OCRPaddleSharp(Convert.ToBase64String(buffer));
             }
 
-            return CalculateMain(result, false).Select(s => new SucessModule() { CatalogueCode = s.CatalogueModule.CatalogueCode, ModulRuleCode = s.ModuleRule.RuleContentCode }).ToList();
+            return CalculateMain(result, successBack).Select(s => new SucessModule() { CatalogueCode = s.CatalogueModule.CatalogueCode, ModulRuleCode = s.ModuleRule.RuleContentCode }).ToList();
         }
 
         /// <summary>

@@ -89,9 +89,9 @@ namespace Syrovex.OCR.Core
                         {
                             Text = s.Text,
                             TopLeft = new ResultPoint() { X = s.BoxPoints[0].X, Y = s.BoxPoints[0].Y },
-                            TopRight = new ResultPoint() { X = s.BoxPoints[1].X, Y = s.BoxPoints[0].Y },
-                            BottomRight = new ResultPoint() { X = s.BoxPoints[2].X, Y = s.BoxPoints[0].Y },
-                            BottomLeft = new ResultPoint() { X = s.BoxPoints[3].X, Y = s.BoxPoints[0].Y }
+                            TopRight = new ResultPoint() { X = s.BoxPoints[1].X, Y = s.BoxPoints[1].Y },
+                            BottomRight = new ResultPoint() { X = s.BoxPoints[2].X, Y = s.BoxPoints[2].Y },
+                            BottomLeft = new ResultPoint() { X = s.BoxPoints[3].X, Y = s.BoxPoints[3].Y }
 
                         }
                     ).ToList();

@@ -60,6 +60,7 @@ namespace Syrovex.OCR.Core.Model
                     CalculateContent = "病案首页"
                 };
                 moduleRuleFirst.RuleContent.Add(ruleCalculateAnd);
+                homepage.SubCatalogueModule.Add(homepageFirst);
 
                 //检验单主键
                 CatalogueModule checkReport = new CatalogueModule
@@ -75,7 +76,7 @@ namespace Syrovex.OCR.Core.Model
                     RuleName = "检验报告单",
                     RuleContent = new List<RuleCalculate>()
                 };
-                homepageFirst.CatalogueCalculateRule.Add(moduleRuleFirst);
+                checkReport.CatalogueCalculateRule.Add(moduleRuleCheckReport);
                 RuleCalculate ruleCalculateCheckReport = new RuleCalculate
                 {
                     CalculateType = CatalogueEnum.CalculateEnum.equal.ToString()
