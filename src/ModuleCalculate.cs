@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 
 namespace Syrovex.OCR.Core
@@ -93,13 +94,14 @@ namespace Syrovex.OCR.Core
         /// Flattens the tree into leaves on the first call only, and ignores module on later calls.
         /// Flattening changes ParentCatalogue and CatalogueOrder on the tree that is passed in.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static ModuleCalculate GetModuleCalculate(CatalogueModule module)
         {
             if (moduleCalculate == null)
             {
-                moduleCalculate = new ModuleCalculate();
                 //整理遍历并发的计算对象
                 moduls = module.GetCalculateModule(module).OrderBy(o => o.CatalogueOrder).ToList();
+                moduleCalculate = new ModuleCalculate();
             }
             return moduleCalculate;
         }

@@ -3,6 +3,7 @@ using PaddleOCRSharp;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 
 namespace Syrovex.OCR.Core
 {
@@ -55,6 +56,7 @@ namespace Syrovex.OCR.Core
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static SyrovexOCRBase CreateOCRBase(string path = "")
         {
             // The path only matters on the first call. Later calls return the existing instance

@@ -71,8 +71,8 @@ namespace Syrovex.OCR.Core.Model
                     cMd.CatalogueName = catalogue.CatalogueName;
                     if (!string.IsNullOrEmpty(f.CatalogueOrder))
                     {
-                        // For example, an order of "7" becomes "00070007".
-                        f.CatalogueOrder = f.CatalogueOrder.PadLeft(4, '0') + f.CatalogueOrder.PadLeft(4, '0');
+                        // For example, an order of "7" under a parent ordered "3" becomes "00030007".
+                        f.CatalogueOrder = catalogue.CatalogueOrder?.PadLeft(4, '0') + f.CatalogueOrder.PadLeft(4, '0');
                     }
                     if (!string.IsNullOrEmpty(catalogue.CatalogueOrder))
                     {

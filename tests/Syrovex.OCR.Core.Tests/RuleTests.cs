@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Threading.Tasks;
 using Xunit;
 using static Syrovex.OCR.Core.Tests.Rules;
 
@@ -40,6 +41,10 @@ namespace Syrovex.OCR.Core.Tests
 
             Reset();
             Assert.Throws<CryptographicException>(() => ModuleCalculate.GetModuleCalculate("", "", "", text));
+
+            // A first load that fails leaves nothing loaded, so the next one loads.
+            Assert.Throws<NullReferenceException>(() => ModuleCalculate.GetModuleCalculate("", "", "", Module(null)));
+            Assert.Equal(new[] { "fromText" }, Names(ModuleCalculate.GetModuleCalculate("own key", "own iv", "", text).CalculateMain(Page())));
         }
 
         [Fact]
@@ -108,6 +113,8 @@ namespace Syrovex.OCR.Core.Tests
             var other = Leaf("r", "title and A", "content and B").CatalogueCalculateRule[0];
             Assert.Equal(rule.RuleContentCode, swapped.RuleContentCode);
             Assert.NotEqual(rule.RuleContentCode, other.RuleContentCode);
+            // Pages classified on several threads at once get the same codes.
+            Parallel.For(0, 10000, i => Assert.Equal(rule.RuleContentCode, swapped.RuleContentCode));
             Assert.Equal("", new ModuleRule().RuleContentCode);
         }
     }
