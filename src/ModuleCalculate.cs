@@ -113,8 +113,6 @@ namespace Syrovex.OCR.Core
         /// <param name="successBack"></param>
         /// <returns></returns>
         public List<SucessModule> CalculateMain(string imagePath, bool successBack =false) {
-            List<SucessModule> catalogues = new List<SucessModule>();
-           
             var ocr = SyrovexOCRBase.CreateOCRBase();
             List<OCRTextBlock> result;
             using (FileStream fileRead = new System.IO.FileStream(imagePath, FileMode.Open, FileAccess.Read))
