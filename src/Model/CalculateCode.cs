@@ -10,7 +10,7 @@ namespace Syrovex.OCR.Core.Model
         /// <summary>
         /// 唯一识别
         /// </summary>
-        private static MD5 m = MD5.Create();
+        private static MD5 md5 = MD5.Create();
 
         /// <summary>
         /// 生成唯一识别MD5值
@@ -21,7 +21,7 @@ namespace Syrovex.OCR.Core.Model
         public static string GetCode(string name)
         {
             // A 16-byte MD5 digest in Base64 is 24 characters ending in "==".
-            return Convert.ToBase64String(m.ComputeHash(Encoding.UTF8.GetBytes(name))).ToUpper();
+            return Convert.ToBase64String(md5.ComputeHash(Encoding.UTF8.GetBytes(name))).ToUpper();
         }
       
     }

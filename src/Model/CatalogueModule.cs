@@ -67,8 +67,8 @@ namespace Syrovex.OCR.Core.Model
                 catalogue.SubCatalogueModule.ForEach(f => 
                 {
                     if (f.ParentCatalogue == null) { f.ParentCatalogue = new List<CatalogueModule>(); }
-                    CatalogueModule cMd = new CatalogueModule();
-                    cMd.CatalogueName = catalogue.CatalogueName;
+                    CatalogueModule parentCopy = new CatalogueModule();
+                    parentCopy.CatalogueName = catalogue.CatalogueName;
                     if (!string.IsNullOrEmpty(f.CatalogueOrder))
                     {
                         // For example, an order of "7" under a parent ordered "3" becomes "00030007".
@@ -78,13 +78,13 @@ namespace Syrovex.OCR.Core.Model
                     {
                         // The ancestor copy gets the parent's order padded to four characters, so
                         // "7" becomes "0007".
-                        cMd.CatalogueOrder = catalogue.CatalogueOrder.PadLeft(4, '0');
+                        parentCopy.CatalogueOrder = catalogue.CatalogueOrder.PadLeft(4, '0');
                     }
                     
                     if (catalogue.ParentCatalogue != null && catalogue.ParentCatalogue.Count > 0) {
                         f.ParentCatalogue.AddRange(catalogue.ParentCatalogue);
                     }
-                    f.ParentCatalogue.Add(cMd);
+                    f.ParentCatalogue.Add(parentCopy);
                     //迭代
                     modules.AddRange(GetCalculateModule(f));
                 });
